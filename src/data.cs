@@ -733,6 +733,8 @@ public class data : MonoBehaviour {
 			EncryptedPlayerPrefs.SetInt ("car3brakes", 0);
 		}
 
+		Social.localUser.Authenticate(success => {});
+
 		//\/\/\/\/ SOOMLA INIT \/\/\/\/
 
 		GameObject core = GameObject.Find("CoreEvents");

@@ -131,11 +131,11 @@ public class gamelogic : MonoBehaviour {
 
 	void Start () {
 		EncryptedPlayerPrefs.keys = new string[5];
-		EncryptedPlayerPrefs.keys[0] = "KEY_PLACEHOLDER_0";
-		EncryptedPlayerPrefs.keys[1] = "KEY_PLACEHOLDER_1";
-		EncryptedPlayerPrefs.keys[2] = "KEY_PLACEHOLDER_2";
-		EncryptedPlayerPrefs.keys[3] = "KEY_PLACEHOLDER_3";
-		EncryptedPlayerPrefs.keys[4] = "KEY_PLACEHOLDER_4";
+		EncryptedPlayerPrefs.keys[0] = "KEY_PLACEHOLDER_1";
+		EncryptedPlayerPrefs.keys[1] = "KEY_PLACEHOLDER_2";
+		EncryptedPlayerPrefs.keys[2] = "KEY_PLACEHOLDER_3";
+		EncryptedPlayerPrefs.keys[3] = "KEY_PLACEHOLDER_4";
+		EncryptedPlayerPrefs.keys[4] = "KEY_PLACEHOLDER_5";
 
 		engine = d.engine;
 		gearbox = d.gearbox;
