@@ -140,9 +140,9 @@ namespace UnityEngine {
 	public class Component : Object {
 		public GameObject gameObject;
 
-		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
+		public override string name { get { return gameObject.name; } }
 		public Transform transform { get { return gameObject.transform; } }
-		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
+		public string tag { get { return gameObject.tag; } }
 
 		public T GetComponent<T>() where T : Component {
 			return gameObject.GetComponent<T>();
