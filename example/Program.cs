@@ -1,6 +1,7 @@
 // The host's part and no more: saves the menu's and garage's choices (name=value arguments), loads "ingame",
 // runs its frames from an input script on standard input, and prints what the screen shows.
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Soomla.Store;
@@ -27,7 +28,7 @@ static class Program {
 			string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 			if (w.Length == 0) continue;
 			if (w[0] == "touch") {
-				Input.touches = new[] { new Touch { position = new Vector2(float.Parse(w[2]) * Screen.width, float.Parse(w[3]) * Screen.height) } };
+				Input.touches = new[] { new Touch { position = new Vector2(float.Parse(w[2], CultureInfo.InvariantCulture) * Screen.width, float.Parse(w[3], CultureInfo.InvariantCulture) * Screen.height) } };
 				Frames(int.Parse(w[1]));
 				Input.touches = new Touch[0];
 			} else if (w[0] == "hit") {
@@ -35,7 +36,7 @@ static class Program {
 				Vector3 contact = (rival.transform.position + race.playerGO.transform.position) * 0.5f;
 				race.playerGO.SendMessage("OnCollisionEnter", new Collision { gameObject = rival, contacts = new[] { new ContactPoint { point = contact } } });
 			} else if (w[0] == "click") {
-				Input.mousePosition = new Vector3(float.Parse(w[1]) * Screen.width, float.Parse(w[2]) * Screen.height, 0f);
+				Input.mousePosition = new Vector3(float.Parse(w[1], CultureInfo.InvariantCulture) * Screen.width, float.Parse(w[2], CultureInfo.InvariantCulture) * Screen.height, 0f);
 				Input.pressed.Add("mouse 0");
 				Frame();
 			} else if (w[0] == "escape") {
@@ -47,7 +48,8 @@ static class Program {
 				Input.held.Clear();
 			}
 		}
-		while (!AtMenu() && !(race.txGameOver.gameObject.activeSelf && !Texts().Contains("(+"))) Frame(); // until the results have finished counting
+		// until the results have finished counting; an unfinished tutorial has no game over, so the run ends there
+		while (!AtMenu() && race.tutorialState == -1 && !(race.txGameOver.gameObject.activeSelf && !Texts().Contains("(+"))) Frame();
 		Console.WriteLine("wallet: coins " + StoreInventory.GetItemBalance("htn_coins") + ", money " + StoreInventory.GetItemBalance("htn_money"));
 		Console.WriteLine("daily tasks: " + saved.dailyTask1Info + " " + saved.dailyTask1Value + (saved.dailyTask1Done == 1 ? " done" : "")
 			+ " | " + saved.dailyTask2Info + " " + saved.dailyTask2Value + (saved.dailyTask2Done == 1 ? " done" : "")
@@ -66,6 +68,7 @@ static class Program {
 	// Runs a frame, then prints each level loaded, and the texts shown once a game second and whenever more than a number in them changes.
 	static void Frame(){
 		Application.Frame();
+		if (Time.timeSinceLevelLoad == 0f && !AtMenu()) Application.Frame(); // a level that loads starts (its first frame) before the script goes on
 		while (levelsPrinted < Application.loaded.Count) Console.WriteLine("level " + Application.loaded[levelsPrinted++]);
 		race = UnityEngine.Object.FindObjectOfType<gamelogic>() ?? race;
 		saved = UnityEngine.Object.FindObjectOfType<data>() ?? saved;

@@ -287,9 +287,9 @@ public class gamelogic : MonoBehaviour {
 			aiGO[aiGO.Count-1].GetComponent<carSetup>().body2.renderer.material.SetTexture("_MainTex", Resources.Load("Cars/_General/paint"+rndm) as Texture);
 			
 			rndm = Random.Range(0,3);
-			aiGO[aiGO.Count-1].GetComponent<carSetup>().wheel[rndm].renderer.material.SetTexture("_MainTex", Resources.Load("Cars/_General/wheel"+rndm) as Texture);
+			aiGO[aiGO.Count-1].GetComponent<carSetup>().wheel[0].renderer.material.SetTexture("_MainTex", Resources.Load("Cars/_General/wheel"+rndm) as Texture);
 			for (int j = 1;j<8;j++){
-				aiGO[aiGO.Count-1].GetComponent<carSetup>().wheel[j].renderer.material = playerGO.GetComponent<carSetup>().wheel[rndm].renderer.material;
+				aiGO[aiGO.Count-1].GetComponent<carSetup>().wheel[j].renderer.material = aiGO[aiGO.Count-1].GetComponent<carSetup>().wheel[0].renderer.material;
 			}
 			
 			rndm = Random.Range(0,3);
@@ -1005,7 +1005,7 @@ public class gamelogic : MonoBehaviour {
 			playerGO.rigidbody.AddForce(40000+brakes*100,0f, 0f);
 		}
 		if(turnRight){
-			playerGO.rigidbody.AddForce(-40000+brakes*100,0f, 0f);
+			playerGO.rigidbody.AddForce(-40000-brakes*100,0f, 0f);
 		}
 		
 		if(!gameOver & !(turn>0 && curveX>0 && drift) & !(turn<0 && curveX<0 && drift)){

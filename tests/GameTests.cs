@@ -197,6 +197,7 @@ public class GameTests {
 		GameObject[] rivals = GameObject.FindGameObjectsWithTag("ai");
 		Assert.Equal(2, rivals.Length);
 		Assert.All(rivals, r => Assert.NotNull(r.GetComponent<ai>()));
+		Assert.All(rivals, r => Assert.Matches("^wheel[0-2]$", Assert.Single(r.GetComponent<carSetup>().wheel.Select(w => w.renderer.material.GetTexture("_MainTex")).Distinct()).name)); // a random wheel of its own
 		Assert.Equal("NewYork(Clone)", g.buildingRepositoryRoot.name);
 		Assert.Equal(3 + 14, g.buildingRepositoryRoot.transform.Cast<Transform>().Count());
 		Assert.Equal("soundtrack", Application.loaded.Last());
@@ -223,16 +224,18 @@ public class GameTests {
 
 	[Fact]
 	public void J9_KeysSteerDriftAndBoostAndPointsPastTheGoalClearAStage(){
+		Launch();
+		EncryptedPlayerPrefs.SetInt("brakes", 2); // steers harder to either side
 		gamelogic g = RaceWithoutTutorial();
 		Rigidbody body = g.playerGO.rigidbody;
 		Frames(20, "left");
-		Assert.Contains(new Vector3(-40000f, 0f, 0f), body.forces);
+		Assert.Contains(new Vector3(-40200f, 0f, 0f), body.forces);
 		Assert.InRange(g.playerGO.transform.eulerAngles.y, 300f, 359f);
 		Assert.InRange(g.speed, 100f, 150f);
 		Frames(3, "left", "right");
 		Assert.True(g.smoke1.activeSelf && g.soundDrift.audio.isPlaying);
 		Frames(1, "right");
-		Assert.Contains(new Vector3(40000f, 0f, 0f), body.forces);
+		Assert.Contains(new Vector3(40200f, 0f, 0f), body.forces);
 		float nitro = g.nitroPercent;
 		Frames(1, "down");
 		Assert.True(g.nitro && g.nitroGo1.activeSelf);
@@ -457,5 +460,30 @@ public class GameTests {
 		Touching(0.5f, 0.8f);
 		Assert.False(g.nitro);
 		Assert.Equal(forces + 2, body.forces.Count);
+	}
+
+	// The start (example/): runs the script, then on until the game is over and counted, with fractions read alike in every locale.
+	static void Start(string script, params string[] args){
+		Console.SetIn(new System.IO.StringReader(script));
+		System.Reflection.Assembly.Load("example").GetType("Program").GetMethod("Main", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { args });
+	}
+
+	[Fact]
+	public void TheStartRunsTheScriptThenOnToTheGameOver(){
+		System.IO.TextWriter output = Console.Out;
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		Console.SetOut(System.IO.TextWriter.Null);
+		try {
+			Start("hit\n", "tutorialState=-1"); // the race has started when the script goes on
+			Assert.Contains("LEADERBOARD_ID_OVERALL", Social.reported.Select(r => r.Key));
+			int loads = Application.loaded.Count;
+			System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+			Start("1500\nclick 0.375 0.07\n", "tutorialState=-1");
+			Assert.Equal(2, Application.loaded.Skip(loads).Count(l => l == "ingame")); // Retry clicked
+			Assert.True(System.Threading.Tasks.Task.Run(() => Start("1\n", "tutorialState=0")).Wait(TimeSpan.FromSeconds(30))); // an unfinished tutorial has no game over
+		} finally {
+			Console.SetOut(output);
+			System.Globalization.CultureInfo.CurrentCulture = culture;
+		}
 	}
 }
