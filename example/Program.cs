@@ -65,10 +65,11 @@ static class Program {
 		for (int i = 0; i < n && !AtMenu(); i++) Frame();
 	}
 
-	// Runs a frame, then prints each level loaded, and the texts shown once a game second and whenever more than a number in them changes.
+	// Runs a frame, and the first frame of a level that it loads, so that the race has started before the script goes on; then prints
+	// each level loaded, and the texts shown once a game second and whenever more than a number in them changes.
 	static void Frame(){
 		Application.Frame();
-		if (Time.timeSinceLevelLoad == 0f && !AtMenu()) Application.Frame(); // a level that loads starts (its first frame) before the script goes on
+		if (Time.timeSinceLevelLoad == 0f && !AtMenu()) Application.Frame();
 		while (levelsPrinted < Application.loaded.Count) Console.WriteLine("level " + Application.loaded[levelsPrinted++]);
 		race = UnityEngine.Object.FindObjectOfType<gamelogic>() ?? race;
 		saved = UnityEngine.Object.FindObjectOfType<data>() ?? saved;
