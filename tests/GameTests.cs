@@ -6,7 +6,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// The jobs J1..J13 of ../shared/gaps.md, then the rules that they rest on: through data's public calls and the
+// One test for each job, then the rules that they rest on: through data's public calls and the
 // scene "ingame" loaded and run frame by frame, as the host runs it.
 public class GameTests {
 	// Shared state is reset before each test: the scene, prefs, store balances, input and what was reported.
@@ -81,7 +81,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void J1_FirstLaunchSavesTheDefaultsAndLaterLaunchesReadThemBack(){
+	public void FirstLaunchSavesTheDefaultsAndLaterLaunchesReadThemBack(){
 		data d = Launch();
 		Assert.Equal("Shanghai", EncryptedPlayerPrefs.GetString("track"));
 		Assert.Equal(0, EncryptedPlayerPrefs.GetInt("girl"));
@@ -102,7 +102,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void J2_TheDailyRewardGivesOneCoinOnceADay(){
+	public void TheDailyRewardGivesOneCoinOnceADay(){
 		data d = Launch();
 		Assert.True(d.dailyRewardAvailable);
 		d.GetReward();
@@ -112,7 +112,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void J3_ThreeDifferentDailyTasksAreKeptForTheDayCountedByTheRaceAndPaidOnce(){
+	public void ThreeDifferentDailyTasksAreKeptForTheDayCountedByTheRaceAndPaidOnce(){
 		data d = Launch();
 		Assert.Equal(3, new[] { d.dailyTask1, d.dailyTask2, d.dailyTask3 }.Distinct().Count());
 		EncryptedPlayerPrefs.SetInt("dailyTask1", 2);
@@ -129,7 +129,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void J4_CarUpdateSavesTheChosenCarsTuningAndLookAndLoadCarDataLoadsThem(){
+	public void CarUpdateSavesTheChosenCarsTuningAndLookAndLoadCarDataLoadsThem(){
 		data d = Launch();
 		d.car = 2;
 		d.car2engine = 3;
@@ -148,7 +148,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void J5_TheWalletAddsAndPaysCoinsAndMoneyThroughTheStore(){
+	public void TheWalletAddsAndPaysCoinsAndMoneyThroughTheStore(){
 		data d = Launch();
 		d.AddCoin(10);
 		d.PayCoin(4);
@@ -163,7 +163,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void J6_UnlockUnlockAllAndResetAllAreSaved(){
+	public void UnlockUnlockAllAndResetAllAreSaved(){
 		data d = Launch();
 		Assert.Equal("New Color Unlocked!", d.Unlock(3));
 		Assert.Equal(1, Launch().color2unlocked);
@@ -176,7 +176,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void J7_TheRaceStartsWithTheSavedCarOnTheSavedTrack(){
+	public void TheRaceStartsWithTheSavedCarOnTheSavedTrack(){
 		Launch();
 		EncryptedPlayerPrefs.SetInt("car", 2);
 		EncryptedPlayerPrefs.SetInt("paint", 1);
@@ -205,7 +205,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void J8_TheTutorialStepsThroughAndTheNextRaceSkipsIt(){
+	public void TheTutorialStepsThroughAndTheNextRaceSkipsIt(){
 		gamelogic g = Race();
 		Assert.Equal("Tap to steer", g.txTutorial.text);
 		Frames(3, "left");
@@ -223,7 +223,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void J9_KeysSteerDriftAndBoostAndPointsPastTheGoalClearAStage(){
+	public void KeysSteerDriftAndBoostAndPointsPastTheGoalClearAStage(){
 		Launch();
 		EncryptedPlayerPrefs.SetInt("brakes", 2); // steers harder to either side
 		gamelogic g = RaceWithoutTutorial();
@@ -252,7 +252,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void J10_HittingARivalCountsShakesSlowsAndSparks(){
+	public void HittingARivalCountsShakesSlowsAndSparks(){
 		gamelogic g = RaceWithoutTutorial();
 		data d = g.GetComponent<data>();
 		d.dailyTask1 = 2;
@@ -272,7 +272,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void J11_RivalsArePushedBackToTheirLanes(){
+	public void RivalsArePushedBackToTheirLanes(){
 		Race();
 		Frames(1);
 		GameObject rival = GameObject.FindGameObjectsWithTag("ai")[0]; // placed at x 6
@@ -285,7 +285,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void J12_GameOverCountsTheBonusesPaysAndReports(){
+	public void GameOverCountsTheBonusesPaysAndReports(){
 		Launch();
 		EncryptedPlayerPrefs.SetString("track", "Munich");
 		EncryptedPlayerPrefs.SetInt("girl", 4);
@@ -310,7 +310,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void J13_RetryAndMenuAfterTheGameOverAndEscapeLeave(){
+	public void RetryAndMenuAfterTheGameOverAndEscapeLeave(){
 		gamelogic g = RaceWithoutTutorial();
 		Click(0.375f, 0.07f); // no buttons while racing
 		Assert.Same(g, UnityEngine.Object.FindObjectOfType<gamelogic>());
