@@ -327,10 +327,10 @@ public class gamelogic : MonoBehaviour {
 
 		buildings = new List<GameObject>();
 		for (int i = 0; i < 7; i++) {
-			buildings.Add(Instantiate((Object)buildingRepository[Random.Range(0,buildingRepository.Count)], new Vector3(0f,0f,-1000f), Quaternion.identity) as GameObject);
+			buildings.Add(Instantiate(buildingRepository[Random.Range(0,buildingRepository.Count)], new Vector3(0f,0f,-1000f), Quaternion.identity) as GameObject);
 			buildings[buildings.Count-1].transform.parent = buildingRepositoryRoot.transform;
 			buildings[buildings.Count-1].transform.position = new Vector3(13f,0f,i*100);
-			buildings.Add(Instantiate((Object)buildingRepository[Random.Range(0,buildingRepository.Count)], new Vector3(0f,0f,-1000f), Quaternion.identity) as GameObject);
+			buildings.Add(Instantiate(buildingRepository[Random.Range(0,buildingRepository.Count)], new Vector3(0f,0f,-1000f), Quaternion.identity) as GameObject);
 			buildings[buildings.Count-1].transform.parent = buildingRepositoryRoot.transform;
 			buildings[buildings.Count-1].transform.localScale = new Vector3(-1f,1f,1f);
 			buildings[buildings.Count-1].transform.position = new Vector3(-13f,0f,i*100+50);
@@ -586,7 +586,7 @@ public class gamelogic : MonoBehaviour {
 					d.achievement4++;
 					EncryptedPlayerPrefs.SetInt("achievement4", d.achievement4);
 					
-					timeBonus = timeBonus + (int)(timeDiff*stage)+gearbox;
+					timeBonus = timeBonus + timeDiff*stage+gearbox;
 					difficulty = difficulty+0.04f;
 					goal = (int)(50*stage*difficulty);
 					goaldiff = (int)(50*stage*difficulty) - (int)(50*(stage-1)*difficulty);
@@ -693,14 +693,14 @@ public class gamelogic : MonoBehaviour {
 				scoreSc = (int)points-laststagePoints;
 			}
 			
-			if((float)scoreSc/(float)goaldiff > 1f ){
+			if((float)scoreSc/goaldiff > 1f ){
 				scoreScaler.transform.localScale = new Vector3(1f,1f,1f);
 			}else{
-				scoreScaler.transform.localScale = new Vector3((float)scoreSc/(float)goaldiff,1f,1f);
+				scoreScaler.transform.localScale = new Vector3((float)scoreSc/goaldiff,1f,1f);
 			}
 			
 			timeScalerBar.renderer.material.SetColor("_Color", new Color(1-((timeOut-1-Time.timeSinceLevelLoad+tutorialEndTime)/10), (timeOut-1-Time.timeSinceLevelLoad+tutorialEndTime)/10, 0,1));
-			scoreScaleBar.renderer.material.SetColor("_Color", new Color(1-((float)scoreSc/(float)goaldiff), (float)scoreSc/(float)goaldiff, 0,1));
+			scoreScaleBar.renderer.material.SetColor("_Color", new Color(1-((float)scoreSc/goaldiff), (float)scoreSc/goaldiff, 0,1));
 			
 			txGoal.text = goal.ToString() + "p";
 
@@ -804,8 +804,7 @@ public class gamelogic : MonoBehaviour {
 				points = points+increment;
 			}
 			
-			int ptsint = (int)points;
-			txPoints.text = ptsint.ToString() + "p";
+			txPoints.text = ((int)points).ToString() + "p";
 			
 		}
 		
@@ -1022,7 +1021,7 @@ public class gamelogic : MonoBehaviour {
 		for (int i = 0; i < buildings.Count; i++) {
 			if(buildings[i].transform.position.z<-100){
 				if(!gameOver){
-					buildings.Add(Instantiate((Object)buildingRepository[Random.Range(0,buildingRepository.Count)], new Vector3(0f,0f,-1000f), Quaternion.identity) as GameObject);
+					buildings.Add(Instantiate(buildingRepository[Random.Range(0,buildingRepository.Count)], new Vector3(0f,0f,-1000f), Quaternion.identity) as GameObject);
 					buildings[buildings.Count-1].transform.parent = buildingRepositoryRoot.transform;
 				}
 				
