@@ -391,8 +391,8 @@ public class gamelogic : MonoBehaviour {
 	void TutorialStart(int t){
 		if(t==0){
 			txGoal.gameObject.SetActive(true);
-			timeScaler.gameObject.SetActive(false);
-			scoreScaler.gameObject.SetActive(false);
+			timeScaler.SetActive(false);
+			scoreScaler.SetActive(false);
 			txStageNew.gameObject.SetActive(false);
 			txNewTime.gameObject.SetActive(false);
 			txPoints.gameObject.SetActive(false);
@@ -457,8 +457,8 @@ public class gamelogic : MonoBehaviour {
 		txTutorial.gameObject.SetActive(false);
 		arrowL.SetActive(false);
 		arrowR.SetActive(false);
-		timeScaler.gameObject.SetActive(true);
-		scoreScaler.gameObject.SetActive(true);
+		timeScaler.SetActive(true);
+		scoreScaler.SetActive(true);
 		txStageNew.gameObject.SetActive(true);
 		txNewTime.gameObject.SetActive(true);
 		txPoints.gameObject.SetActive(true);
@@ -892,11 +892,11 @@ public class gamelogic : MonoBehaviour {
 
 			if(tutorialState==3){
 				if(curveX<0){
-					arrowL.gameObject.SetActive(true);
-					arrowR.gameObject.SetActive(false);
+					arrowL.SetActive(true);
+					arrowR.SetActive(false);
 				}else{
-					arrowL.gameObject.SetActive(false);
-					arrowR.gameObject.SetActive(true);
+					arrowL.SetActive(false);
+					arrowR.SetActive(true);
 				}
 			}
 			
@@ -950,7 +950,7 @@ public class gamelogic : MonoBehaviour {
 			int dif = 1;
 			bool player = false;
 
-			if(goWheels[i].transform.parent.transform.parent.transform.parent.tag!="ai"){
+			if(goWheels[i].transform.parent.parent.parent.tag!="ai"){
 				player = true;
 			}
 
