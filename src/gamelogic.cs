@@ -851,21 +851,21 @@ public class gamelogic : MonoBehaviour {
 			}
 
 			if(Input.GetKey ("right")){
-				turnLeft = true;
+				turnRight = true;
 			}
 
 			if(Input.GetKey ("left")){
-				turnRight = true;
+				turnLeft = true;
 			}
 
 			if(Input.touchCount > 0){
 				foreach(Touch touch in Input.touches) {
 					if(touch.position.y/Screen.height<.5f){
 						if(touch.position.x/Screen.width>.7f){ 
-							turnLeft = true;
+							turnRight = true;
 						}
 						if(touch.position.x/Screen.width<0.3f){
-							turnRight = true;
+							turnLeft = true;
 						}
 						if(touch.position.x/Screen.width>0.35f && touch.position.x/Screen.width<0.65f){
 							if(nitroPercent>0f){
@@ -903,14 +903,14 @@ public class gamelogic : MonoBehaviour {
 			if(!turnLeft && !turnRight){ //forward
 				turn = 0f;
 			}
-			if(turnLeft && !turnRight){ //left
+			if(turnRight && !turnLeft){ //right
 				if(turn<1f){
 					playerGO.audio.Play();
 				}
 				nitro = false;
 				turn = 1f;
 				penalty = 0;
-			}else if(turnRight && !turnLeft){
+			}else if(turnLeft && !turnRight){
 				if(turn>-1f){
 					playerGO.audio.Play();
 				}
@@ -1000,10 +1000,10 @@ public class gamelogic : MonoBehaviour {
 			soundDrift.audio.Play();
 		}
 		
-		if(turnLeft){
+		if(turnRight){
 			playerGO.rigidbody.AddForce(40000+brakes*100,0f, 0f);
 		}
-		if(turnRight){
+		if(turnLeft){
 			playerGO.rigidbody.AddForce(-40000-brakes*100,0f, 0f);
 		}
 		
