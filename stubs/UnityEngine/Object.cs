@@ -47,7 +47,7 @@ namespace UnityEngine {
 
 		public static void Destroy(Object o){
 			GameObject go = (GameObject)o;
-			if (go.transform.p == null) GameObject.scene.Remove(go); else go.transform.p.children.Remove(go.transform);
+			if (go.transform.parentTransform == null) GameObject.scene.Remove(go); else go.transform.parentTransform.children.Remove(go.transform);
 			go.Kill();
 		}
 
@@ -123,7 +123,7 @@ namespace UnityEngine {
 			}
 			foreach (Transform child in transform) {
 				Transform t = child.gameObject.Copy(map).transform;
-				t.p = c.transform;
+				t.parentTransform = c.transform;
 				c.transform.children.Add(t);
 			}
 			return c;
@@ -165,33 +165,33 @@ namespace UnityEngine {
 	}
 
 	public class Transform : Component, IEnumerable {
-		internal Transform p;
+		internal Transform parentTransform;
 		internal List<Transform> children = new List<Transform>();
 		public Vector3 localPosition;
 		public Quaternion localRotation = Quaternion.identity;
 		public Vector3 localScale = new Vector3(1f, 1f, 1f);
 
 		public Transform parent {
-			get { return p; }
+			get { return parentTransform; }
 			set {
 				Vector3 pos = position;
 				Quaternion rot = rotation;
-				if (p == null) GameObject.scene.Remove(gameObject); else p.children.Remove(this);
-				p = value;
-				if (p == null) GameObject.scene.Add(gameObject); else p.children.Add(this);
+				if (parentTransform == null) GameObject.scene.Remove(gameObject); else parentTransform.children.Remove(this);
+				parentTransform = value;
+				if (parentTransform == null) GameObject.scene.Add(gameObject); else parentTransform.children.Add(this);
 				position = pos;
 				rotation = rot;
 			}
 		}
 
 		public Vector3 position {
-			get { return p == null ? localPosition : p.position + p.rotation * localPosition; }
-			set { localPosition = p == null ? value : Quaternion.Inverse(p.rotation) * (value - p.position); }
+			get { return parentTransform == null ? localPosition : parentTransform.position + parentTransform.rotation * localPosition; }
+			set { localPosition = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * (value - parentTransform.position); }
 		}
 
 		public Quaternion rotation {
-			get { return p == null ? localRotation : p.rotation * localRotation; }
-			set { localRotation = p == null ? value : Quaternion.Inverse(p.rotation) * value; }
+			get { return parentTransform == null ? localRotation : parentTransform.rotation * localRotation; }
+			set { localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
 		}
 
 		public Vector3 eulerAngles {
@@ -209,7 +209,7 @@ namespace UnityEngine {
 
 		internal override Component Copy(GameObject owner){
 			Transform t = (Transform)base.Copy(owner);
-			t.p = null;
+			t.parentTransform = null;
 			t.children = new List<Transform>();
 			return t;
 		}
